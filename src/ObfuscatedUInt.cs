@@ -1,0 +1,93 @@
+using System;
+
+namespace Torvorio.Support.Obfuscation
+{
+    /// <summary>
+    /// Inline replacement for the primitive type `uint` to get obfuscated memory layout.
+    /// </summary>
+    public struct ObfuscatedUInt : IFormattable, IConvertible, IComparable, IComparable<uint>, IEquatable<uint>
+    {
+        private readonly Obfuscator obfuscator;
+        private uint obfuscated;
+
+        private uint value
+        {
+            get => obfuscator.Mask(obfuscated);
+            set => obfuscated = obfuscator.Mask(value);
+        }
+
+        private ObfuscatedUInt(uint value) : this(value, Obfuscator.GetInstance())
+        {
+        }
+
+        private ObfuscatedUInt(uint value, Obfuscator obfuscator)
+        {
+            this.obfuscator = obfuscator;
+            obfuscated = obfuscator.Mask(value);
+        }
+
+        public static ObfuscatedUInt Create(uint value, Obfuscator obfuscator)
+        {
+            return new ObfuscatedUInt(value, obfuscator);
+        }
+
+        public uint GetObfuscatedValue() => obfuscated;
+
+        public static implicit operator ObfuscatedUInt(uint value)
+        {
+            return new ObfuscatedUInt(value);
+        }
+
+        public static implicit operator uint(ObfuscatedUInt value)
+        {
+            return value.value;
+        }
+
+        public static ObfuscatedUInt operator ++(ObfuscatedUInt value)
+        {
+            value.value++;
+            return value;
+        }
+
+        public static ObfuscatedUInt operator --(ObfuscatedUInt value)
+        {
+            value.value--;
+            return value;
+        }
+
+        #region Well implemented others
+
+        public int CompareTo(uint value) => this.value.CompareTo(value);
+        public int CompareTo(object obj) => value.CompareTo(obj);
+        public bool Equals(uint value) => this.value.Equals(value);
+        public override bool Equals(object obj) => value.Equals(obj);
+        public override int GetHashCode() => value.GetHashCode();
+        public override string ToString() => value.ToString();
+        public string ToString(IFormatProvider provider) => value.ToString(provider);
+        public string ToString(string format) => value.ToString(format);
+        public string ToString(string format, IFormatProvider provider) => value.ToString(format, provider);
+
+        #endregion
+
+        #region Implicit convert
+
+        TypeCode IConvertible.GetTypeCode() => value.GetTypeCode();
+        bool IConvertible.ToBoolean(IFormatProvider provider) => throw new InvalidCastException();
+        char IConvertible.ToChar(IFormatProvider provider) => (char) value;
+        sbyte IConvertible.ToSByte(IFormatProvider provider) => (sbyte) value;
+        byte IConvertible.ToByte(IFormatProvider provider) => (byte) value;
+        short IConvertible.ToInt16(IFormatProvider provider) => (short) value;
+        ushort IConvertible.ToUInt16(IFormatProvider provider) => (ushort) value;
+        int IConvertible.ToInt32(IFormatProvider provider) => (int) value;
+        uint IConvertible.ToUInt32(IFormatProvider provider) => value;
+        long IConvertible.ToInt64(IFormatProvider provider) => value;
+        ulong IConvertible.ToUInt64(IFormatProvider provider) => value;
+        float IConvertible.ToSingle(IFormatProvider provider) => value;
+        double IConvertible.ToDouble(IFormatProvider provider) => value;
+        decimal IConvertible.ToDecimal(IFormatProvider provider) => value;
+        DateTime IConvertible.ToDateTime(IFormatProvider provider) => throw new InvalidCastException();
+        object IConvertible.ToType(Type conversionType, IFormatProvider provider) => throw new InvalidCastException();
+
+        #endregion
+    }
+}
