@@ -58,9 +58,9 @@ namespace Torvorio.Support.Obfuscation
         #region Well implemented others
 
         public int CompareTo(uint value) => this.value.CompareTo(value);
-        public int CompareTo(object obj) => value.CompareTo(obj);
+        public int CompareTo(object obj) => value.CompareTo(obj is ObfuscatedUInt other ? other.value : obj);
         public bool Equals(uint value) => this.value.Equals(value);
-        public override bool Equals(object obj) => value.Equals(obj);
+        public override bool Equals(object obj) => value.Equals(obj is ObfuscatedUInt other ? other.value : obj);
         public override int GetHashCode() => value.GetHashCode();
         public override string ToString() => value.ToString();
         public string ToString(IFormatProvider provider) => value.ToString(provider);

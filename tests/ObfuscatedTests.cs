@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using Xunit;
 
@@ -61,10 +62,10 @@ namespace Torvorio.Support.Obfuscation.Tests
             ObfuscatedUShort us = (ushort) 65000;
             ObfuscatedUInt ui = 4000000000u;
             ObfuscatedULong ul = 10000000000UL;
-            AssertActsAs(s, (short) -1234, (short) 0);
-            AssertActsAs(us, (ushort) 65000, ushort.MaxValue);
-            AssertActsAs(ui, 4000000000u, uint.MaxValue);
-            AssertActsAs(ul, 10000000000UL, ulong.MaxValue);
+            AssertActsAs(s, (short) -1234, (short) 0, v => (ObfuscatedShort) v);
+            AssertActsAs(us, (ushort) 65000, ushort.MaxValue, v => (ObfuscatedUShort) v);
+            AssertActsAs(ui, 4000000000u, uint.MaxValue, v => (ObfuscatedUInt) v);
+            AssertActsAs(ul, 10000000000UL, ulong.MaxValue, v => (ObfuscatedULong) v);
             Assert.Equal("FB2E", s.ToString("X"));
             Assert.Equal("FDE8", us.ToString("X"));
             Assert.Equal("EE6B2800", ui.ToString("X"));
@@ -75,10 +76,14 @@ namespace Torvorio.Support.Obfuscation.Tests
             Assert.Equal("10000000000", ul.ToString(CultureInfo.InvariantCulture));
         }
 
-        private static void AssertActsAs<TObfuscated, T>(TObfuscated obfuscated, T value, T greater)
+        private static void AssertActsAs<TObfuscated, T>(TObfuscated obfuscated, T value, T greater, Func<T, TObfuscated> create)
             where TObfuscated : IComparable, IComparable<T>, IEquatable<T>, IFormattable
             where T : IFormattable
         {
+            Assert.True(new HashSet<TObfuscated> { obfuscated }.Contains(create(value)));
+            Assert.False(obfuscated.Equals((object) create(greater)));
+            Assert.Equal(0, obfuscated.CompareTo((object) create(value)));
+            Assert.True(obfuscated.CompareTo((object) create(greater)) < 0);
             Assert.True(obfuscated.CompareTo(greater) < 0);
             Assert.Equal(0, obfuscated.CompareTo((object) value));
             Assert.True(obfuscated.Equals(value));
