@@ -12,8 +12,8 @@ namespace Torvorio.Support.Obfuscation
 
         private ushort value
         {
-            get => obfuscator.Mask(obfuscated);
-            set => obfuscated = obfuscator.Mask(value);
+            get => obfuscator?.Mask(obfuscated) ?? obfuscated;
+            set => obfuscated = obfuscator?.Mask(value) ?? value;
         }
 
         private ObfuscatedUShort(ushort value) : this(value, Obfuscator.GetInstance())

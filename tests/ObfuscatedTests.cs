@@ -53,6 +53,14 @@ namespace Torvorio.Support.Obfuscation.Tests
             Assert.Equal(0UL, (ulong) ul);
             ul--;
             Assert.Equal(ulong.MaxValue, (ulong) ul);
+            ObfuscatedShort ds = default;
+            Assert.Equal((short) 1, (short) ++ds);
+            ObfuscatedUShort dus = default;
+            Assert.Equal((ushort) 1, (ushort) ++dus);
+            ObfuscatedUInt dui = default;
+            Assert.Equal(1u, (uint) ++dui);
+            ObfuscatedULong dul = default;
+            Assert.Equal(1UL, (ulong) ++dul);
         }
 
         [Fact]
@@ -84,6 +92,7 @@ namespace Torvorio.Support.Obfuscation.Tests
             Assert.False(obfuscated.Equals((object) create(greater)));
             Assert.Equal(0, obfuscated.CompareTo((object) create(value)));
             Assert.True(obfuscated.CompareTo((object) create(greater)) < 0);
+            Assert.True(default(TObfuscated).Equals(default(T)));
             Assert.True(obfuscated.CompareTo(greater) < 0);
             Assert.Equal(0, obfuscated.CompareTo((object) value));
             Assert.True(obfuscated.Equals(value));
