@@ -82,7 +82,7 @@ namespace Torvorio.Support.Obfuscation
         uint IConvertible.ToUInt32(IFormatProvider provider) => (uint) value;
         long IConvertible.ToInt64(IFormatProvider provider) => (long) value;
         ulong IConvertible.ToUInt64(IFormatProvider provider) => value;
-        float IConvertible.ToSingle(IFormatProvider provider) => (float) value;
+        float IConvertible.ToSingle(IFormatProvider provider) => value;
         double IConvertible.ToDouble(IFormatProvider provider) => value;
         decimal IConvertible.ToDecimal(IFormatProvider provider) => value;
         DateTime IConvertible.ToDateTime(IFormatProvider provider) => throw new InvalidCastException();

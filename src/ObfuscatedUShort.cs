@@ -80,7 +80,7 @@ namespace Torvorio.Support.Obfuscation
         ushort IConvertible.ToUInt16(IFormatProvider provider) => value;
         int IConvertible.ToInt32(IFormatProvider provider) => value;
         uint IConvertible.ToUInt32(IFormatProvider provider) => value;
-        long IConvertible.ToInt64(IFormatProvider provider) => (int) value;
+        long IConvertible.ToInt64(IFormatProvider provider) => value;
         ulong IConvertible.ToUInt64(IFormatProvider provider) => value;
         float IConvertible.ToSingle(IFormatProvider provider) => value;
         double IConvertible.ToDouble(IFormatProvider provider) => value;
